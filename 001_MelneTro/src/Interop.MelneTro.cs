@@ -59,6 +59,60 @@ namespace MelneTro
     }
     
     
+    internal sealed partial class _DAlreLorXSignAXEvents_EventProvider
+    {
+        /// <summary>
+        /// Unadvises every sink helper's cookie and releases the connection point. Before Init has
+        /// run the connection point is null and there is nothing to undo.
+        /// </summary>
+        public void Finalize()
+        {
+            if (this.m_ConnectionPoint == null)
+            {
+                return;
+            }
+            foreach (_DAlreLorXSignAXEvents_SinkHelper sinkHelper in this.m_aEventSinkHelpers)
+            {
+                this.m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+            }
+            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+            this.m_ConnectionPoint = null;
+        }
+    }
+    
+    
+    /// <summary>
+    /// The control's event source interface. Its IID is the one whose bytes
+    /// _DAlreLorXSignAXEvents_EventProvider.Init holds. It declares no handlers.
+    /// </summary>
+    [ComImport()]
+    [Guid("EC8A4989-1A7C-4B66-9E93-A859C87B8163")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDispatchable)]
+    public interface _DAlreLorXSignAXEvents
+    {
+    }
+    
+    
+    [ComVisible(false)]
+    [ComEventInterface(typeof(_DAlreLorXSignAXEvents), typeof(_DAlreLorXSignAXEvents_EventProvider))]
+    [TypeLibType(TypeLibTypeFlags.FHidden)]
+    public interface _DAlreLorXSignAXEvents_Event
+    {
+    }
+    
+    
+    /// <summary>
+    /// The coclass interface of AlreLorXSignAXClass.
+    /// </summary>
+    [ComImport()]
+    [Guid("E46CB22D-ED3E-4C1F-97DA-9314A6339CEF")]
+    [CoClass(typeof(AlreLorXSignAXClass))]
+    public interface AlreLorXSignAX : _DAlreLorXSignAX, _DAlreLorXSignAXEvents_Event
+    {
+    }
+    
+    
     /// <summary>
     /// The GUID is the control's CLSID, which is used when the class is instantiated. FLicensed
     /// means creation can require a valid license.
@@ -105,6 +159,72 @@ namespace MelneTro
         [PreserveSig()]
         [return: MarshalAs(UnmanagedType.BStr)]
         public virtual extern string GetCertificatesList();
+        [DispId(5)]
+        public virtual extern string SignedXml
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(6)]
+        public virtual extern string Signature
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(7)]
+        public virtual extern string SignatureWithoutKeyInfo
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(8)]
+        public virtual extern bool IsCertificateSelected
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
+        [DispId(12)]
+        public virtual extern string SigningAlgorithm
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(13)]
+        public virtual extern string PreferredCSPName
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(14)]
+        public virtual extern short PreferredCSPType
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
     }
     
     
@@ -147,5 +267,71 @@ namespace MelneTro
         [PreserveSig()]
         [return: MarshalAs(UnmanagedType.BStr)]
         string GetCertificatesList();
+        [DispId(5)]
+        string SignedXml
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(6)]
+        string Signature
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(7)]
+        string SignatureWithoutKeyInfo
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(8)]
+        bool IsCertificateSelected
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
+        [DispId(12)]
+        string SigningAlgorithm
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(13)]
+        string PreferredCSPName
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+        [DispId(14)]
+        short PreferredCSPType
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
     }
 }

@@ -769,16 +769,16 @@ namespace SHA2Check
                                     // Each hash is created on the same provider to show which SHA
                                     // variants the provider accepts; each result goes into the
                                     // message in turn.
-                                    result = CryptoAPI.CryptCreateHash(provider, CryptoAPI.CalgSHA1, IntPtr.Zero, 0, ref hash);
+                                    result = CryptoAPI.CryptCreateHash(provider, CryptoAPI.CALG_SHA1, IntPtr.Zero, 0, ref hash);
                                     error = result ? 0 : Marshal.GetLastWin32Error();
                                     message += string.Format("CryptCreateHash(SHA1)   {0}úspěch {1}\n", result ? "" : "ne", (error == 0 ? "" : string.Format("(0x{0:X} - {1})", error, new System.ComponentModel.Win32Exception().Message)));
-                                    result = CryptoAPI.CryptCreateHash(provider, CryptoAPI.CalgSHA256, IntPtr.Zero, 0, ref hash);
+                                    result = CryptoAPI.CryptCreateHash(provider, CryptoAPI.CALG_SHA_256, IntPtr.Zero, 0, ref hash);
                                     error = result ? 0 : Marshal.GetLastWin32Error();
                                     message += string.Format("CryptCreateHash(SHA256) {0}úspěch {1}\n", result ? "" : "ne", (error == 0 ? "" : string.Format("(0x{0:X} - {1})", error, new System.ComponentModel.Win32Exception().Message)));
-                                    result = CryptoAPI.CryptCreateHash(provider, CryptoAPI.CalgSHA384, IntPtr.Zero, 0, ref hash);
+                                    result = CryptoAPI.CryptCreateHash(provider, CryptoAPI.CALG_SHA_384, IntPtr.Zero, 0, ref hash);
                                     error = result ? 0 : Marshal.GetLastWin32Error();
                                     message += string.Format("CryptCreateHash(SHA384) {0}úspěch {1}\n", result ? "" : "ne", (error == 0 ? "" : string.Format("(0x{0:X} - {1})", error, new System.ComponentModel.Win32Exception().Message)));
-                                    result = CryptoAPI.CryptCreateHash(provider, CryptoAPI.CalgSHA512, IntPtr.Zero, 0, ref hash);
+                                    result = CryptoAPI.CryptCreateHash(provider, CryptoAPI.CALG_SHA_512, IntPtr.Zero, 0, ref hash);
                                     error = result ? 0 : Marshal.GetLastWin32Error();
                                     message += string.Format("CryptCreateHash(SHA512) {0}úspěch {1}\n", result ? "" : "ne", (error == 0 ? "" : string.Format("(0x{0:X} - {1})", error, new System.ComponentModel.Win32Exception().Message)));
 
