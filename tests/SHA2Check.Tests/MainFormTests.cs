@@ -1,12 +1,18 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using AxMelneTro;
+using Selvadex.EAI.Common;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,9 +21,34 @@ namespace SHA2Check.Tests
 {
     public class MainFormTests
     {
-        private static T Field<T>(MainForm form, string name)
+        private static T Field<T>(Form form, string name)
         {
-            return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        private static void Click(Form form, string handler)
+        {
+            form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+        }
+
+        // Answers every message box that the action opens and returns their captions.
+        private static List<string> AnswerMessageBoxes(DialogResult answer, Action action)
+        {
+            var shown = new List<string>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        shown.Add(box.Text);
+                        box.DialogResult = answer;
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return shown;
         }
 
         [Fact]
@@ -52,8 +83,87 @@ namespace SHA2Check.Tests
 
                 Assert.Same(Brushes.DarkGray, getBrush.Invoke(form, new object[] { withoutKey }));
                 Assert.Same(Brushes.DarkOrange, getBrush.Invoke(form, new object[] { withKey }));
+
+                // Selecting it shows the orange status and offers no repair; deselecting it again
+                // (multi-select) leaves nothing to show.
+                var list = Field<ListBox>(form, "certificateList");
+                list.Items.Add(new CertificateToList(withKey));
+                list.SelectedIndex = 0;
+                Assert.StartsWith("U tohoto certifikátu nelze nalézt privátní klíč.", Field<Label>(form, "statusTxt").Text);
+                Assert.False(Field<Button>(form, "repairBtn").Enabled);
+                list.SetSelected(0, false);
+                Assert.Equal(-1, list.SelectedIndex);
             }
             Directory.Delete(emptyKeyDirectory);
+        }
+
+        [Fact]
+        public void Repair_FindsListedCertificateWithUncheckedChainAndLeavesNonRedOne()
+        {
+            var cert = new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "test.pfx"), "test");
+            var emptyKeyDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadWrite);
+            store.Add(cert);
+            try
+            {
+                using (var form = new MainForm())
+                {
+                    typeof(MainForm).GetField("PrivateKeyDirectory", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, emptyKeyDirectory);
+                    var list = Field<ListBox>(form, "certificateList");
+                    list.Items.Add(new CertificateToList(cert));
+                    list.SelectedIndex = 0;
+
+                    var shown = AnswerMessageBoxes(DialogResult.Yes, () => Click(form, "repairBtn_Click"));
+
+                    // The click runs through to reloading the list (here the store keeps no key,
+                    // so the reload ends with its "none found" box).
+                    Assert.Equal("Potvrzení opravy certifikátu", shown.First());
+                }
+            }
+            finally
+            {
+                store.Remove(cert);
+                store.Close();
+                Directory.Delete(emptyKeyDirectory);
+            }
+        }
+
+        [Fact]
+        public void RepairPfx_WritesScriptInOemCodePageWithPercentSignsDoubled()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "Jiří Novák 100%")).FullName;
+            var pfx = Path.Combine(folder, "podpis.pfx");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "test.pfx"), pfx);
+            var script = Path.GetDirectoryName(Application.ExecutablePath) + "\\openssl\\runOpenSSL.cmd";
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("cs-CZ");
+            try
+            {
+                using (var form = new RepairPFX())
+                {
+                    Field<TextBox>(form, "pfxFileNameTb").Text = pfx;
+                    Field<TextBox>(form, "passwordTb").Text = "test";
+                    try
+                    {
+                        AnswerMessageBoxes(DialogResult.OK, () => Click(form, "repairBtn_Click"));
+                    }
+                    catch (TargetInvocationException e) when (e.InnerException is Win32Exception)
+                    {
+                        // This machine has no cmd to run the script, so it stays for the check.
+                    }
+                }
+
+                var text = Encoding.GetEncoding(852).GetString(File.ReadAllBytes(script));
+                Assert.Contains($"openssl pkcs12 -in \"{pfx.Replace("%", "%%")}\" -password env:PFX_PASSWORD", text);
+                Assert.Contains($"-out \"{folder.Replace("%", "%%")}\\podpis_oprava_csp_vista_a_novejsi_", text);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(script);
+                Directory.Delete(Path.GetDirectoryName(folder), true);
+            }
         }
 
         [Theory]

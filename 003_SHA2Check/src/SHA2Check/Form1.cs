@@ -249,7 +249,7 @@ namespace SHA2Check
             else
                 this.statusTxt.Text = "Tento certifikát nelze tímto nástrojem opravit.";
 
-            this.statusTxt.ForeColor = new Pen(certBrush).Color;
+            this.statusTxt.ForeColor = ((SolidBrush)certBrush).Color;
             // This mirrors the red test above, so the repair button stays enabled only for
             // certificates whose provider is Microsoft but not the one returned by
             // RSAHelper.GetAdhancedCPSName() with type 24.
@@ -343,7 +343,8 @@ namespace SHA2Check
             store.Open(OpenFlags.ReadWrite);
             // The certificate is found again by thumbprint in a store opened for writing, because
             // the repair assigns a new private key and writes the certificate back to this store.
-            X509Certificate2 selectedCert = store.Certificates.Find(X509FindType.FindByThumbprint, ((CertificateToList)this.certificateList.Items[certificateList.SelectedIndex]).Certificate.Thumbprint, true)[0];
+            // Like the list, the search does not check the chain (the false argument).
+            X509Certificate2 selectedCert = store.Certificates.Find(X509FindType.FindByThumbprint, ((CertificateToList)this.certificateList.Items[certificateList.SelectedIndex]).Certificate.Thumbprint, false)[0];
             // The key provider is replaced and the certificate written back only when the name or
             // type differs from the target provider with type 24.
             if (!((RSACryptoServiceProvider)selectedCert.PrivateKey).CspKeyContainerInfo.ProviderName.Equals(RSAHelper.GetAdhancedCPSName(), StringComparison.OrdinalIgnoreCase) ||
@@ -368,7 +369,7 @@ namespace SHA2Check
         {
             // Double-clicking outside the selected row's rectangle, such as in empty list space,
             // does not open the certificate dialog.
-            if (certificateList.GetItemRectangle(certificateList.SelectedIndex).Contains(e.Location))
+            if (certificateList.SelectedIndex >= 0 && certificateList.GetItemRectangle(certificateList.SelectedIndex).Contains(e.Location))
             {
                 X509Certificate2UI.DisplayCertificate(((CertificateToList)certificateList.Items[certificateList.SelectedIndex]).Certificate, Handle);
             }
@@ -707,6 +708,8 @@ namespace SHA2Check
                 // The buffer stays pinned for the whole enumeration because the structure is read
                 // from its pinned address after each call.
                 gch.Free();
+                if (hProv != IntPtr.Zero)
+                    CryptoAPI.CryptReleaseContext(hProv, 0);
             }
         }
 
@@ -796,6 +799,10 @@ namespace SHA2Check
                             catch (Exception ex)
                             {
                                 throw new Exception("Marshal.PtrToStructure chyba\n\n" + ex.Message);
+                            }
+                            finally
+                            {
+                                Marshal.FreeHGlobal(bufferPointer);
                             }
                         }
                         else

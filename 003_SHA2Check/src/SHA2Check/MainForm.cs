@@ -178,11 +178,10 @@ namespace SHA2Check
             {
                 if (args[1].Equals("/REPAIRINSTALL", StringComparison.Ordinal))
                 {
-                    // Deferred with a one-shot timer, 100 ms and no repeat, so the IE check runs
+                    // Posted to the form's message queue, so the IE check runs on the UI thread
                     // after the form has loaded when the elevated copy is restarted with
-                    // /REPAIRINSTALL. The callback runs on a thread-pool thread, not the UI
-                    // thread.
-                    new System.Threading.Timer((o) => { kontrolaIEbtn_Click(this, e); }, null, 100, -1);
+                    // /REPAIRINSTALL.
+                    BeginInvoke(new Action(() => { kontrolaIEbtn_Click(this, e); }));
                 }
             }
 
@@ -305,7 +304,8 @@ namespace SHA2Check
         {
             var l = (ListBox)sender;
 
-            if (l.Items.Count == 0) return;
+            // In multi-select mode, deselecting the last selected item leaves SelectedIndex at -1.
+            if (l.Items.Count == 0 || l.SelectedIndex < 0) return;
 
             // Uses SelectedIndex, which in multi-select mode is the lowest selected index, so the
             // details always describe the first selected certificate.
@@ -329,15 +329,15 @@ namespace SHA2Check
             {
                 statusTxt.Text = "Tento certifikát nelze tímto nástrojem opravit.";
             }
-            // Recovers a Color from the brush so the status text uses the same colour as the list
+            // Reads the Color of the solid brush so the status text uses the same colour as the list
             // entry.
-            statusTxt.ForeColor = new Pen(cb).Color;
+            statusTxt.ForeColor = ((SolidBrush)cb).Color;
 
 
-            // Repair is enabled when any selected certificate has a provider name or type
-            // different from the enhanced provider and 24. The same test gates the write in
-            // repairBtn_Click.
-            repairBtn.Enabled = l.SelectedItems.OfType<CertificateToList>().Any(x => !((RSACryptoServiceProvider)x.Certificate.PrivateKey).CspKeyContainerInfo.ProviderName.Equals(RSAHelper.GetAdhancedCPSName(), StringComparison.OrdinalIgnoreCase) || ((RSACryptoServiceProvider)x.Certificate.PrivateKey).CspKeyContainerInfo.ProviderType != 24);
+            // Repair is enabled when any selected certificate is shown red, that is a Microsoft
+            // provider with its key file on disk, but not the enhanced provider with type 24. The
+            // same colour gates the write in repairBtn_Click.
+            repairBtn.Enabled = l.SelectedItems.OfType<CertificateToList>().Any(x => GetBrushForCurrentCertificate(x.Certificate).Equals(Brushes.Red));
 
             // Old rows are cleared first so a certificate that is not CSP-backed leaves the grid
             // empty.
@@ -515,10 +515,15 @@ namespace SHA2Check
 
             foreach (CertificateToList sc in certificateList.SelectedItems)
             {
-                // Looks the certificate up again in a store opened for writing. The thumbprint
-                // search is limited to valid certificates (the true argument), and the result is
-                // indexed directly.
-                var cert = store.Certificates.Find(X509FindType.FindByThumbprint, sc.Certificate.Thumbprint, true)[0];
+                // Looks the certificate up again in a store opened for writing. Like the list, the
+                // thumbprint search does not check the chain (the false argument), and the result
+                // is indexed directly.
+                var cert = store.Certificates.Find(X509FindType.FindByThumbprint, sc.Certificate.Thumbprint, false)[0];
+
+                // Only a certificate shown red is rebound; gray ones (smart card or vendor
+                // provider) and the others are left as they are.
+                if (!GetBrushForCurrentCertificate(sc.Certificate).Equals(Brushes.Red))
+                    continue;
 
                 if (!((RSACryptoServiceProvider)cert.PrivateKey).CspKeyContainerInfo.ProviderName.Equals(RSAHelper.GetAdhancedCPSName(), StringComparison.OrdinalIgnoreCase) ||
                     ((RSACryptoServiceProvider)cert.PrivateKey).CspKeyContainerInfo.ProviderType != 24)
@@ -546,7 +551,7 @@ namespace SHA2Check
         {
             // Opens the detail dialog only when the double-click lands on the selected item, not
             // on empty space below the items.
-            if (certificateList.GetItemRectangle(certificateList.SelectedIndex).Contains(e.Location))
+            if (certificateList.SelectedIndex >= 0 && certificateList.GetItemRectangle(certificateList.SelectedIndex).Contains(e.Location))
             {
                 X509Certificate2UI.DisplayCertificate(((CertificateToList)certificateList.Items[certificateList.SelectedIndex]).Certificate, Handle);
             }
@@ -611,9 +616,11 @@ namespace SHA2Check
             }
             finally
             {
-                // The pinned handle is freed on every path, including early returns and
-                // exceptions.
+                // The pinned handle and the provider context are freed on every path, including
+                // early returns and exceptions.
                 gch.Free();
+                if (provPtr != IntPtr.Zero)
+                    CryptoAPI.CryptReleaseContext(provPtr, 0);
             }
         }
 
@@ -721,6 +728,10 @@ namespace SHA2Check
                             {
                                 throw new Exception("Marshal.PtrToStructure chyba\n\n" + ex.Message);
                             }
+                            finally
+                            {
+                                Marshal.FreeHGlobal(valuePtr);
+                            }
                         }
                         else
                         {
@@ -774,6 +785,7 @@ namespace SHA2Check
 
         private void tsmiECREnvelope20_Click(object sender, EventArgs e)
         {
+            if (certificateList.SelectedIndex < 0) return;
             var cert = ((CertificateToList)certificateList.Items[certificateList.SelectedIndex]).Certificate;
 
             AxMelneTro.AxAlreLorXSignAX axAlreLorXSignAX1 = null;
@@ -1102,10 +1114,15 @@ namespace SHA2Check
             }
 
             MessageBox.Show("Byl vytvořen soubor\r\n" + zipFile + "\r\nTento soubor prosím odešlete pracovníkům CS.", "Informace", MessageBoxButtons.OK, MessageBoxIcon.Information);
+
+            // The control is created anew on each run, so this run's one is taken off the form.
+            Controls.Remove(axAlreLorXSignAX1);
+            axAlreLorXSignAX1.Dispose();
         }
 
         private void tsmiECREnvelope30_Click(object sender, EventArgs e)
         {
+            if (certificateList.SelectedIndex < 0) return;
             var cert = ((CertificateToList)certificateList.Items[certificateList.SelectedIndex]).Certificate;
 
             object axAlreLorXSignAX = null;

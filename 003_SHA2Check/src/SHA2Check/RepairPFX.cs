@@ -65,7 +65,7 @@ namespace SHA2Check
             //zjistit název PFX souboru
             string pfxOutputFile = Path.GetDirectoryName(pfxFileNameTb.Text) + "\\" +
                 Path.GetFileNameWithoutExtension(pfxFileNameTb.Text) + "_oprava_csp_" +
-                (winVistaRB.Checked ? "vista_a_novejsi_" : "windows_xp_") + string.Format("{0:yyyy-MM-dd_hh-mm-ss.fff}", DateTime.Now) + ".pfx";
+                (winVistaRB.Checked ? "vista_a_novejsi_" : "windows_xp_") + string.Format("{0:yyyy-MM-dd_HH-mm-ss.fff}", DateTime.Now) + ".pfx";
 
             //připravit Batch pro volání OpenSSL
             string batFileName = openSSL;
@@ -76,7 +76,7 @@ namespace SHA2Check
             string batParams = string.Format("@echo off\r\n" +
                     "openssl pkcs12 -in \"{0}\" -password env:PFX_PASSWORD -nodes|" +
                     "openssl pkcs12 -export -password env:PFX_PASSWORD -out \"{1}\" -CSP \"Microsoft Enhanced RSA and AES Cryptographic Provider{2}\""
-                , pfxFileNameTb.Text, pfxOutputFile, winVistaRB.Checked?"":" (Prototype)");
+                , pfxFileNameTb.Text.Replace("%", "%%"), pfxOutputFile.Replace("%", "%%"), winVistaRB.Checked?"":" (Prototype)");
 
             // The pause keeps the console open so openssl error messages can be read.
             if (leaveWindowOpenCb.Checked)
@@ -88,8 +88,9 @@ namespace SHA2Check
             }
 
             // This overwrites runOpenSSL.cmd beside openssl each time; the process below runs it
-            // by name from that working directory.
-            File.WriteAllText(batFileName, batParams);
+            // by name from that working directory. cmd reads the script in the OEM code page, and
+            // a percent sign in a path is doubled above so cmd does not expand it.
+            File.WriteAllText(batFileName, batParams, System.Text.Encoding.GetEncoding(System.Globalization.CultureInfo.CurrentCulture.TextInfo.OEMCodePage));
 
             //konfigurace spuštění BAT souboru pro otevření OpenSSL
             ProcessStartInfo startInfo = new ProcessStartInfo("runOpenSSL.cmd")
@@ -103,6 +104,7 @@ namespace SHA2Check
 
             //čekání na ukončení zpracování a zavření
             process.WaitForExit();
+            process.Dispose();
             // Cleared only after the script exits. If Process.Start throws, the variable stays set
             // in this process.
             Environment.SetEnvironmentVariable("PFX_PASSWORD", null);
@@ -110,9 +112,9 @@ namespace SHA2Check
             //označení v případě chyby
             FileInfo pfxFile = new FileInfo(pfxOutputFile);
             bool isError = false;
-            // FileInfo.Length throws FileNotFoundException when openssl never created the output,
-            // so only a file that exists but is empty reaches this check.
-            if (pfxFile.Length == 0)
+            // openssl may leave no output file at all, for example after a wrong password, or an
+            // empty one.
+            if (!pfxFile.Exists || pfxFile.Length == 0)
             {
                 MessageBox.Show("Nastala chyba při opravě PFX souboru. Bylo zadáno správné heslo?" + (leaveWindowOpenCb.Checked ? "" : "\r\nZaškrtněte \"Nezavírat okno\" a zkuste opravu certifikátu spustit znovu."), "Chyba", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 //smazat neplatný soubor
