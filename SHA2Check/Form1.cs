@@ -201,7 +201,7 @@ namespace SHA2Check
                 {
                     // Green needs both the provider name and provider type 24 to match; a provider
                     // with the right name but another type still falls through to red.
-                    if (cspName.Equals(RSAHelper.GetAdhancedCPSName(), StringComparison.OrdinalIgnoreCase) && cspType == 24)
+                    if (cspName.Equals(RSAHelper.GetEnhancedCSPName(), StringComparison.OrdinalIgnoreCase) && cspType == 24)
                         return Brushes.Green;
                     else
                     {
@@ -252,7 +252,7 @@ namespace SHA2Check
             this.statusTxt.ForeColor = ((SolidBrush)certBrush).Color;
             // This mirrors the red test above, so the repair button stays enabled only for
             // certificates whose provider is Microsoft but not the one returned by
-            // RSAHelper.GetAdhancedCPSName() with type 24.
+            // RSAHelper.GetEnhancedCSPName() with type 24.
             this.repairBtn.Enabled = certBrush.Equals(Brushes.Red);
 
             this.dt.Clear();
@@ -347,10 +347,10 @@ namespace SHA2Check
             X509Certificate2 selectedCert = store.Certificates.Find(X509FindType.FindByThumbprint, ((CertificateToList)this.certificateList.Items[certificateList.SelectedIndex]).Certificate.Thumbprint, false)[0];
             // The key provider is replaced and the certificate written back only when the name or
             // type differs from the target provider with type 24.
-            if (!((RSACryptoServiceProvider)selectedCert.PrivateKey).CspKeyContainerInfo.ProviderName.Equals(RSAHelper.GetAdhancedCPSName(), StringComparison.OrdinalIgnoreCase) ||
+            if (!((RSACryptoServiceProvider)selectedCert.PrivateKey).CspKeyContainerInfo.ProviderName.Equals(RSAHelper.GetEnhancedCSPName(), StringComparison.OrdinalIgnoreCase) ||
                 ((RSACryptoServiceProvider)selectedCert.PrivateKey).CspKeyContainerInfo.ProviderType != 24)
             {
-                selectedCert.PrivateKey = x.GetRSACryptoServiceProviderWithContext(selectedCert, RSAHelper.GetAdhancedCPSName());
+                selectedCert.PrivateKey = x.GetRSACryptoServiceProviderWithContext(selectedCert, RSAHelper.GetEnhancedCSPName());
                 store.Add(selectedCert);
             }
             store.Close();

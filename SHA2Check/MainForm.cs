@@ -171,7 +171,7 @@ namespace SHA2Check
             return false;
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void MainForm_Load(object sender, EventArgs e)
         {
             string[] args = Environment.GetCommandLineArgs();
             if (args.Length > 1)
@@ -248,7 +248,7 @@ namespace SHA2Check
             // when it is the Microsoft smart card provider. Those keys are shown gray and are
             // never offered for repair.
             var isVendorProvider = cspname != null && (cspname.IndexOf("Microsoft", StringComparison.OrdinalIgnoreCase) < 0 || cspname.IndexOf("Microsoft Base Smart Card Crypto Provider", StringComparison.OrdinalIgnoreCase) >= 0);
-            var cspok = cspname != null && cspname.Equals(RSAHelper.GetAdhancedCPSName(), StringComparison.OrdinalIgnoreCase);
+            var cspok = cspname != null && cspname.Equals(RSAHelper.GetEnhancedCSPName(), StringComparison.OrdinalIgnoreCase);
 
             // Colour priority: gray for a vendor provider, dark orange for no key file in the
             // profile, red for the wrong provider name or type, green otherwise. Dark gray means
@@ -525,13 +525,13 @@ namespace SHA2Check
                 if (!GetBrushForCurrentCertificate(sc.Certificate).Equals(Brushes.Red))
                     continue;
 
-                if (!((RSACryptoServiceProvider)cert.PrivateKey).CspKeyContainerInfo.ProviderName.Equals(RSAHelper.GetAdhancedCPSName(), StringComparison.OrdinalIgnoreCase) ||
+                if (!((RSACryptoServiceProvider)cert.PrivateKey).CspKeyContainerInfo.ProviderName.Equals(RSAHelper.GetEnhancedCSPName(), StringComparison.OrdinalIgnoreCase) ||
                     ((RSACryptoServiceProvider)cert.PrivateKey).CspKeyContainerInfo.ProviderType != 24)
                 {
                     // Rebinds the certificate to a key context under the enhanced provider.
                     // store.Add then writes the changed key-provider link back to the CurrentUser
                     // My store.
-                    cert.PrivateKey = (RSACryptoServiceProvider)rsah.GetRSACryptoServiceProviderWithContext(cert, RSAHelper.GetAdhancedCPSName());
+                    cert.PrivateKey = (RSACryptoServiceProvider)rsah.GetRSACryptoServiceProviderWithContext(cert, RSAHelper.GetEnhancedCSPName());
                     store.Add(cert);
                 }
             }
@@ -771,7 +771,7 @@ namespace SHA2Check
                     {
                         return;
                     }
-                    // Restarts elevated with /REPAIRINSTALL. Form1_Load picks up that argument and
+                    // Restarts elevated with /REPAIRINSTALL. MainForm_Load picks up that argument and
                     // reopens this check automatically, so the argument text must match the
                     // comparison there exactly (ordinal, case-sensitive).
                     UacHelper.ElevateProcess("/REPAIRINSTALL");

@@ -71,9 +71,9 @@ class RSAHelper
     }
 
     /// <summary>
-    /// get default CPS name for certificate according to OS (XP or higher)
+    /// get default CSP name for certificate according to OS (XP or higher)
     /// </summary>
-    public static string GetAdhancedCPSName()
+    public static string GetEnhancedCSPName()
     {
         string provName = _providerName;
         if (Environment.OSVersion.Platform == PlatformID.Win32NT)
