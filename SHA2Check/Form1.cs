@@ -201,7 +201,7 @@ namespace SHA2Check
                 {
                     // Green needs both the provider name and provider type 24 to match; a provider
                     // with the right name but another type still falls through to red.
-                    if (cspName.Equals(RSAHelper.GetEnhancedCSPName(), StringComparison.OrdinalIgnoreCase) && cspType == 24)
+                    if (cspName.Equals(RSAHelper.GetEnhancedCSPName(), StringComparison.OrdinalIgnoreCase) && cspType == CryptoAPI.PROV_RSA_AES)
                         return Brushes.Green;
                     else
                     {
@@ -348,7 +348,7 @@ namespace SHA2Check
             // The key provider is replaced and the certificate written back only when the name or
             // type differs from the target provider with type 24.
             if (!((RSACryptoServiceProvider)selectedCert.PrivateKey).CspKeyContainerInfo.ProviderName.Equals(RSAHelper.GetEnhancedCSPName(), StringComparison.OrdinalIgnoreCase) ||
-                ((RSACryptoServiceProvider)selectedCert.PrivateKey).CspKeyContainerInfo.ProviderType != 24)
+                ((RSACryptoServiceProvider)selectedCert.PrivateKey).CspKeyContainerInfo.ProviderType != CryptoAPI.PROV_RSA_AES)
             {
                 selectedCert.PrivateKey = x.GetRSACryptoServiceProviderWithContext(selectedCert, RSAHelper.GetEnhancedCSPName());
                 store.Add(selectedCert);
@@ -682,7 +682,7 @@ namespace SHA2Check
 
                 string supportedAlgo = "";
                 // prvni alg
-                bool moreData = CryptoAPI.CryptGetProvParam(hProv, CryptoAPI.PP_ENUMALGS, buf, ref size, 1);
+                bool moreData = CryptoAPI.CryptGetProvParam(hProv, CryptoAPI.PP_ENUMALGS, buf, ref size, CryptoAPI.CRYPT_FIRST);
                 while (moreData)
                 {
                     algo = (CryptoAPI.PROV_ENUMALGS)Marshal.PtrToStructure(gch.AddrOfPinnedObject(), typeof(CryptoAPI.PROV_ENUMALGS));

@@ -271,7 +271,7 @@ namespace SHA2Check
                 // A certificate is only green when the provider name equals the enhanced provider
                 // name from RSAHelper and the type is 24. This is the same pair repairBtn_Click
                 // writes.
-                if (!cspok || csptype != 24)
+                if (!cspok || csptype != CryptoAPI.PROV_RSA_AES)
                 {
                     return Brushes.Red;
                 }
@@ -526,7 +526,7 @@ namespace SHA2Check
                     continue;
 
                 if (!((RSACryptoServiceProvider)cert.PrivateKey).CspKeyContainerInfo.ProviderName.Equals(RSAHelper.GetEnhancedCSPName(), StringComparison.OrdinalIgnoreCase) ||
-                    ((RSACryptoServiceProvider)cert.PrivateKey).CspKeyContainerInfo.ProviderType != 24)
+                    ((RSACryptoServiceProvider)cert.PrivateKey).CspKeyContainerInfo.ProviderType != CryptoAPI.PROV_RSA_AES)
                 {
                     // Rebinds the certificate to a key context under the enhanced provider.
                     // store.Add then writes the changed key-provider link back to the CurrentUser
@@ -634,7 +634,7 @@ namespace SHA2Check
 
         private void cryptoAPIBtn_Click(object sender, EventArgs e)
         {
-            IntPtr storePtr = CryptoAPI.CertOpenStore(CryptoAPI.CERT_STORE_PROV_SYSTEM, 0, IntPtr.Zero, 0x10000, "My");
+            IntPtr storePtr = CryptoAPI.CertOpenStore(CryptoAPI.CERT_STORE_PROV_SYSTEM, 0, IntPtr.Zero, CryptoAPI.CERT_SYSTEM_STORE_CURRENT_USER, "My");
 
             if (storePtr != IntPtr.Zero)
             {
@@ -677,14 +677,14 @@ namespace SHA2Check
 
                                 if (!acquireok)
                                 {
-                                    acquireok = CryptoAPI.CryptAcquireContext(ref hProv, cryptKeyProvInfo.pwszContainerName, null, 24, 0);
+                                    acquireok = CryptoAPI.CryptAcquireContext(ref hProv, cryptKeyProvInfo.pwszContainerName, null, CryptoAPI.PROV_RSA_AES, 0);
                                     lasterr = acquireok ? 0 : Marshal.GetLastWin32Error();
 
                                     msg += $"CryptAcquireContext s kontejnerem \n\n{cryptKeyProvInfo.pwszContainerName}\n\na defaultním CSP pro typ 24 - {(acquireok ? String.Empty : "ne")}úspěch {(lasterr == 0 ? String.Empty : $"(0x{lasterr:X} - {new Win32Exception().Message})")}\n\n";
 
                                     if (!acquireok)
                                     {
-                                        acquireok = CryptoAPI.CryptAcquireContext(ref hProv, cryptKeyProvInfo.pwszContainerName, CryptoAPI.MS_ENH_RSA_AES_PROV, 24, 0);
+                                        acquireok = CryptoAPI.CryptAcquireContext(ref hProv, cryptKeyProvInfo.pwszContainerName, CryptoAPI.MS_ENH_RSA_AES_PROV, CryptoAPI.PROV_RSA_AES, 0);
                                         lasterr = acquireok ? 0 : Marshal.GetLastWin32Error();
 
                                         msg += $"CryptAcquireContext s kontejnerem\n\n{cryptKeyProvInfo.pwszContainerName}\n\na CSP\n\n{CryptoAPI.MS_ENH_RSA_AES_PROV} - 24\n\n- {(acquireok ? String.Empty : "ne")}úspěch {(lasterr == 0 ? String.Empty : $"(0x{lasterr:X} - {new Win32Exception().Message})")}\n\n";

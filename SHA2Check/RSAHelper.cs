@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using System.Security;
 using System.Runtime.ConstrainedExecution;
+using Selvadex.EAI.Common;
 
 /// <summary>
 /// Wraps the certificate's key container in an RSA provider bound to a chosen CSP, so signing can
@@ -49,7 +50,7 @@ class RSAHelper
             // Only the two AES provider names get type 24; any other name falls back to type 1, so
             // a new provider name must be added here or it gets the wrong type.
             if (provName == _providerName || provName == _providerNameXP)
-                cspParams.ProviderType = 24; //PROV_RSA_AES;
+                cspParams.ProviderType = CryptoAPI.PROV_RSA_AES;
             else
                 cspParams.ProviderType = 1; //PROV_RSA_FULL;
         }
@@ -132,7 +133,7 @@ class RSAHelper
         uint cbData = 0;
 
         if (!CertGetCertificateContextProperty(
-            safeCertContext, 2, //CERT_KEY_PROV_INFO_PROP_ID
+            safeCertContext, CryptoAPI.CERT_KEY_PROV_INFO_PROP_ID,
             nativeData, ref cbData))
         {
             // CRYPT_E_NOT_FOUND means the certificate has no key provider info. It is reported as
@@ -151,7 +152,7 @@ class RSAHelper
 
         // The second call fills the buffer and may update cbData to the actual size used.
         if (!CertGetCertificateContextProperty(
-         safeCertContext, 2, //CERT_KEY_PROV_INFO_PROP_ID
+         safeCertContext, CryptoAPI.CERT_KEY_PROV_INFO_PROP_ID,
          nativeData, ref cbData))
         {
             if (Marshal.GetLastWin32Error() == -2146885628) //CRYPT_E_NOT_FOUND
