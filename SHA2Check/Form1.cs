@@ -80,8 +80,7 @@ namespace SHA2Check
                 // information; any other key, or any exception while reading it, gives null.
                 if (cert.HasPrivateKey && cert.PrivateKey != null && typeof(ICspAsymmetricAlgorithm).IsAssignableFrom(cert.PrivateKey.GetType()))
                 {
-                    var prov = (ICspAsymmetricAlgorithm)cert.PrivateKey;
-                    return prov.CspKeyContainerInfo;
+                    return ((ICspAsymmetricAlgorithm)cert.PrivateKey).CspKeyContainerInfo;
                 }
 
                 return null;

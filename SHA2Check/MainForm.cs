@@ -309,7 +309,7 @@ namespace SHA2Check
 
             // Uses SelectedIndex, which in multi-select mode is the lowest selected index, so the
             // details always describe the first selected certificate.
-            var cert = ((CertificateToList)l.Items[((ListBox)sender).SelectedIndex]).Certificate;
+            var cert = ((CertificateToList)l.Items[l.SelectedIndex]).Certificate;
 
             var cb = GetBrushForCurrentCertificate(cert);
 
@@ -531,7 +531,7 @@ namespace SHA2Check
                     // Rebinds the certificate to a key context under the enhanced provider.
                     // store.Add then writes the changed key-provider link back to the CurrentUser
                     // My store.
-                    cert.PrivateKey = (RSACryptoServiceProvider)rsah.GetRSACryptoServiceProviderWithContext(cert, RSAHelper.GetEnhancedCSPName());
+                    cert.PrivateKey = rsah.GetRSACryptoServiceProviderWithContext(cert, RSAHelper.GetEnhancedCSPName());
                     store.Add(cert);
                 }
             }
@@ -928,8 +928,7 @@ namespace SHA2Check
             }
 
             // AX component path
-            var key = Microsoft.Win32.Registry.GetValue(@"HKEY_CLASSES_ROOT\TypeLib\{7B7CC7CF-E14C-4E84-9481-547A33B48DF2}\1.0\0\win32", string.Empty, string.Empty);
-            var axfilename = (string)key;
+            var axfilename = (string)Microsoft.Win32.Registry.GetValue(@"HKEY_CLASSES_ROOT\TypeLib\{7B7CC7CF-E14C-4E84-9481-547A33B48DF2}\1.0\0\win32", string.Empty, string.Empty);
             LogFile("Path to AX component: " + axfilename);
             if (File.Exists(axfilename))
             {
@@ -1247,19 +1246,18 @@ namespace SHA2Check
             }
 
             // AX component path
-            var key = (String)Microsoft.Win32.Registry.GetValue(@"HKEY_CLASSES_ROOT\CLSID\{9F848ED6-9BFB-4F75-8DB9-07DBE6711228}\InprocServer32\1.0.0.0", @"CodeBase", String.Empty);
-            if (String.IsNullOrEmpty(key))
+            var axfilename = (String)Microsoft.Win32.Registry.GetValue(@"HKEY_CLASSES_ROOT\CLSID\{9F848ED6-9BFB-4F75-8DB9-07DBE6711228}\InprocServer32\1.0.0.0", @"CodeBase", String.Empty);
+            if (String.IsNullOrEmpty(axfilename))
             {
                 LogFile("Path to AX component not found!");
             }
             else
             {
-                if (key.StartsWith(@"file:///"))
+                if (axfilename.StartsWith(@"file:///"))
                 {
-                    key = key.Substring(8);
+                    axfilename = axfilename.Substring(8);
                 }
-                LogFile("Path to AX component: " + key);
-                var axfilename = key.ToString();
+                LogFile("Path to AX component: " + axfilename);
                 if (File.Exists(axfilename))
                 {
                     try
@@ -1335,8 +1333,7 @@ namespace SHA2Check
 
                 LogFile("Saving signed XML to " + xmlfile);
 
-                var signedXML = infoType.InvokeMember("SignedXml", BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, axAlreLorXSignAX, null);
-                string str = signedXML as string;
+                string str = infoType.InvokeMember("SignedXml", BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, axAlreLorXSignAX, null) as string;
                 File.WriteAllText(xmlfile, str);
 
 

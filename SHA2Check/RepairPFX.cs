@@ -61,15 +61,13 @@ namespace SHA2Check
             }
 
             //zjistit cestu, prostření k OpenSSL
-            string openSSL = Path.GetDirectoryName(Application.ExecutablePath) + "\\openssl\\runOpenSSL.cmd";
+            string batFileName = Path.GetDirectoryName(Application.ExecutablePath) + "\\openssl\\runOpenSSL.cmd";
             //zjistit název PFX souboru
             string pfxOutputFile = Path.GetDirectoryName(pfxFileNameTb.Text) + "\\" +
                 Path.GetFileNameWithoutExtension(pfxFileNameTb.Text) + "_oprava_csp_" +
                 (winVistaRB.Checked ? "vista_a_novejsi_" : "windows_xp_") + string.Format("{0:yyyy-MM-dd_HH-mm-ss.fff}", DateTime.Now) + ".pfx";
 
             //připravit Batch pro volání OpenSSL
-            string batFileName = openSSL;
-
             // The password is never written to the script; both openssl calls read it through
             // env:PFX_PASSWORD. The first call's unencrypted PEM output is piped straight into the
             // export call, so it is never saved to a file.
@@ -129,7 +127,7 @@ namespace SHA2Check
                     "Naimportujte certifikát do úložiště osobních certifikátů standardními prostředky a poté znovu spusťe tento program pro ověření správně nastaveného CSP v certifikátu.",pfxOutputFile) , "Informace", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             //smaž dočasné BAT soubory
-            File.Delete(openSSL);
+            File.Delete(batFileName);
         }
     }
 }
